@@ -22,7 +22,6 @@ public class Player : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // These are replaced before use, so impulseForce itself never scales the firing recoil.
         myForce = new Vector2(impulseForce, 0);   //sets impulse value (vertical component not used, so set to 0)
         myBoostForce = new Vector2(boostForce, 0);  //sets boost impulse value (vertical component not used, so set to 0)
         myRigidbody = GetComponent<Rigidbody2D>();
@@ -99,8 +98,7 @@ public class Player : MonoBehaviour
             // aims.
             myForce = new Vector2(transform.position.x, transform.position.y) - mousePosition; //finds a direction from player to mouse
             myForce.Normalize();
-            // The normalized vector gives a fixed unit impulse on every shot.
-            myRigidbody.AddForce(myForce, ForceMode2D.Impulse);     //applies a force in this direction
+            myRigidbody.AddForce(myForce * impulseForce, ForceMode2D.Impulse);     //applies a force in this direction
             canFire = false;
         }
     }
@@ -127,7 +125,7 @@ public class Player : MonoBehaviour
             mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);    //finds mouse position
             myBoostForce = new Vector2(transform.position.x, transform.position.y) - mousePosition; //finds a direction from player to mouse
             myBoostForce.Normalize();
-            // Boost is scaled by boostForce, unlike the fixed unit firing recoil.
+            // Boost is scaled by boostForce, as the firing recoil is by impulseForce.
             myRigidbody.AddForce(myBoostForce * boostForce, ForceMode2D.Impulse); //applies a force in this direction
             canBoost = false;
             // Zero alpha hides the gauge during the boost cooldown.
